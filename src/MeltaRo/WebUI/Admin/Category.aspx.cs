@@ -270,7 +270,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			try
 			{
-				int intPageSize=15;
+				int intPageSize=10;
 				string strKeyword=Request.QueryString["keyword"];
 				int intCatId=0;
 				if ((Request.QueryString["PageSize"] != "") && (Request.QueryString["PageSize"] != null)) intPageSize = int.Parse(Request.QueryString["PageSize"].Trim());
@@ -281,7 +281,7 @@ namespace MeltaRo.WebUI.Admin
 				if (int.Parse(txtGOPage.Text.Trim())>GetTotalPage(count,intPageSize))
 				{
 					Response.Write(WebUtils.ShowMsg(GetResourceString("InputError")));
-					Response.Write(WebUtils.Redirect((string)("Category.aspx"))+"&PageSize="+Request.QueryString["PageSize"]);
+					Response.Write(WebUtils.Redirect((string)("Category.aspx?PageSize="+Request.QueryString["PageSize"])));
 				}
 				else
 				{
