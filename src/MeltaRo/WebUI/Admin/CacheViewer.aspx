@@ -12,7 +12,7 @@
 <asp:TemplateColumn HeaderText="缓存名"><ItemTemplate><asp:Literal id="CacheItemName" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "CacheKey") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn DataField="CacheType" HeaderText="类型" />
 <asp:BoundColumn DataField="Count" HeaderText="数量" />
-<asp:ButtonColumn Text="删除" CommandName="Remove" />
+<asp:TemplateColumn><ItemTemplate><asp:LinkButton id="lbRemove" runat="server" CommandName="Remove" Text="删除" /></ItemTemplate></asp:TemplateColumn>
 </Columns>
 </asp:DataGrid>
 <p>更新页面：
