@@ -67,8 +67,8 @@ namespace MeltaRo.Tests
 			Assert.Contains("输入有误，请重新输入", browser.Alerts());
 			browser.Post("txtGOPage", "二", "btnGo", "GO");
 			Assert.Contains("输入有误，请重新输入", browser.Alerts());
-			browser.Post("txtGOPage", "2", "btnGo", "GO");
-			Assert.Contains("window.location.href='Category.aspx?Page=2&PageSize='", browser.Page);
+			browser.Post("txtGOPage", pages.ToString(), "btnGo", "GO");
+			Assert.Contains("window.location.href='Category.aspx?Page=" + pages + "&PageSize='", browser.Page);
 			browser.Get("/Admin/Category.aspx?Page=2");
 			Assert.Contains("<span id=\"lblCurrentPage\">11 - ", browser.Page);
 			browser.Post("__EVENTTARGET", "showSum", "showSum", "20");
@@ -83,7 +83,7 @@ namespace MeltaRo.Tests
 			browser.Get("/Admin/Category.aspx?CatID=" + parent);
 			browser.Post("__EVENTTARGET", browser.RowCommand("<td>" + parent + "</td>"));
 			browser.Get("/Admin/Category.aspx?CatID=" + parent);
-			Assert.Equal(0, Regex.Matches(browser.Page, "查看子类").Count);
+			Assert.DoesNotContain("查看子类", browser.Page);
 		}
 
 		[Fact]
