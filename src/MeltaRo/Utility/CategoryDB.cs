@@ -10,6 +10,7 @@ namespace MeltaRo.Utility
 	/// </summary>
 	public class CategoryDB
 	{
+		private static readonly string[] FlagColumns = new string[] {"CanAdd", "InBar", "InNav", "IsDeleted", "IsShow"};
 		private const string Columns = "CategoryID,Name,CustomField,ParentID,CanAdd,ProductNum,ProductPageSize,InBar,InNav,PicsAndCSS,Logo,ProductAd,HeadAd,LastUpdate,ParentPath,ChildIDs,Depth,Child,Sort,IsDeleted,IsShow";
 
 		//取得类别详细信息
@@ -64,8 +65,8 @@ namespace MeltaRo.Utility
 			DataTable categories = GetCategories();
 			DataTable sorted = categories.Clone();
 			bool[] flags = new bool[] {canAdd, inBar, inNav, isDeleted, isShow};
-			if (categoryID != 0)
-				AddCategoryRow(sorted, categories.Select("CategoryID = " + categoryID), flags);
+			foreach (DataRow row in categories.Select("CategoryID = " + categoryID))
+				AddCategoryRow(sorted, row, flags);
 			AddBranch(categories, sorted, categoryID, flags);
 			return sorted;
 		}
@@ -95,21 +96,16 @@ namespace MeltaRo.Utility
 		{
 			foreach (DataRow row in categories.Select("ParentID = " + parentID, "Sort, CategoryID"))
 			{
-				AddCategoryRow(sorted, new DataRow[] {row}, flags);
+				AddCategoryRow(sorted, row, flags);
 				AddBranch(categories, sorted, (int)row["CategoryID"], flags);
 			}
 		}
 
-		private void AddCategoryRow(DataTable sorted, DataRow[] rows, bool[] flags)
+		private void AddCategoryRow(DataTable sorted, DataRow row, bool[] flags)
 		{
-			string[] flagColumns = new string[] {"CanAdd", "InBar", "InNav", "IsDeleted", "IsShow"};
-			foreach (DataRow row in rows)
-			{
-				bool include = true;
-				for (int i = 0; i < flags.Length; i++)
-					if (flags[i] && row[flagColumns[i]].ToString() != "1") include = false;
-				if (include) sorted.ImportRow(row);
-			}
+			for (int i = 0; i < flags.Length; i++)
+				if (flags[i] && row[FlagColumns[i]].ToString() != "1") return;
+			sorted.ImportRow(row);
 		}
 
 		//同级类别中第一个不显示上移标记，最后一个不显示下移标记
