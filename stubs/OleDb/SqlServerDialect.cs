@@ -1,5 +1,7 @@
 // Part of the OLE DB stand-in: turns the SQL Server forms the project's SQL uses into SQLite's.
 using System;
+using System.Globalization;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace System.Data.OleDb
@@ -8,24 +10,37 @@ namespace System.Data.OleDb
 	{
 		public static string Translate(string sql)
 		{
-			// A datetime column compared with today's date in style 105 is compared with today, midnight.
-			sql = Regex.Replace(sql, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*105\s*\)", "date('now','localtime')", RegexOptions.IgnoreCase);
-			sql = Regex.Replace(sql, @"GETDATE\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
-			sql = Regex.Replace(sql, @"\bN'", "'");
-			// avg() of an int column is an int in SQL Server, the fraction cut off.
-			sql = Regex.Replace(sql, @"\bavg\s*\(([^()]*)\)", "CAST(avg($1) AS INTEGER)", RegexOptions.IgnoreCase);
 			Match top = Regex.Match(sql, @"^\s*SELECT\s+TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
 			if (top.Success)
 				sql = "SELECT " + sql.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
-			// Dates written into the SQL as text of the current culture are stored in ISO form, so
-			// that they read back as dates and compare in date order.
-			return Regex.Replace(sql, @"'(\d{1,4}[-/.]\d{1,2}[-/.]\d{1,4}[^']*)'", delegate(Match m)
-			{
-				DateTime date;
-				if (DateTime.TryParse(m.Groups[1].Value, out date))
-					return "'" + date.ToString("yyyy-MM-dd HH:mm:ss") + "'";
-				return m.Value;
-			});
+			// Each string literal is read whole, '' included: the split puts the literals at the
+			// odd places and the SQL between them at the even ones.
+			string[] parts = Regex.Split(sql, @"((?:\bN)?'(?:[^']|'')*')");
+			StringBuilder result = new StringBuilder();
+			for (int i = 0; i < parts.Length; i++)
+				result.Append(i % 2 == 0 ? TranslateCode(parts[i]) : TranslateLiteral(parts[i]));
+			return result.ToString();
+		}
+
+		private static string TranslateCode(string code)
+		{
+			// A datetime column compared with today's date in style 105 is compared with today, midnight.
+			code = Regex.Replace(code, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*105\s*\)", "date('now','localtime')", RegexOptions.IgnoreCase);
+			code = Regex.Replace(code, @"GETDATE\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
+			// avg() of an int column is an int in SQL Server, the fraction cut off.
+			return Regex.Replace(code, @"\bavg\s*\(([^()]*)\)", "CAST(avg($1) AS INTEGER)", RegexOptions.IgnoreCase);
+		}
+
+		private static string TranslateLiteral(string literal)
+		{
+			if (literal.StartsWith("N"))
+				literal = literal.Substring(1);
+			// A date written into the SQL as a DateTime's text in the current culture is stored in
+			// ISO form, so that it reads back as a date and compares in date order.
+			DateTime date;
+			if (DateTime.TryParseExact(literal.Trim('\''), "G", CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+				return "'" + date.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+			return literal;
 		}
 	}
 }

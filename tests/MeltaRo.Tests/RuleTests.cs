@@ -7,8 +7,8 @@ namespace MeltaRo.Tests
 {
 	/// <summary>
 	/// The rules the data classes' jobs rest on: SQL Server's dates, TOP and N'' as the stand-in
-	/// carries them out, the category tree's order, markers, paging and filters, and who is an
-	/// administrator.
+	/// carries them out, leaving other text as it is, the category tree's order, markers, paging
+	/// and filters, and who is an administrator.
 	/// </summary>
 	public class RuleTests : FreshDatabase
 	{
@@ -40,6 +40,21 @@ namespace MeltaRo.Tests
 			Assert.Equal("优惠'券", details.Name);
 			Assert.Equal("B'1", details.Account);
 			Assert.Equal(DateTime.Today.AddDays(3), details.ExpireDate);
+		}
+
+		[Fact]
+		public void TextEndingInNOrLikeADateIsStoredAsGiven()
+		{
+			ProductFieldDB productFieldDB = new ProductFieldDB();
+			int fieldID = productFieldDB.AddProductField("Block N", "Y|N", false, false, false);
+			Assert.Equal("Block N", productFieldDB.GetProductFieldName(fieldID));
+			Assert.Equal("Y|N", productFieldDB.GetProductFieldValues(fieldID));
+			Assert.Equal("1.2.3", productFieldDB.GetProductFieldValues(productFieldDB.AddProductField("版本", "1.2.3", false, false, false)));
+
+			CouponDB couponDB = new CouponDB();
+			int couponID = couponDB.AddCoupon("券", "C1", "5", 0m, DateTime.Today, 0, 0, "", "", 0, "", 1, "", 1, DateTime.Today, 1, 0);
+			couponDB.UpdateCoupon(couponID, "VIP-N", "", "券", DateTime.Today, "5", 1, 0);
+			Assert.Equal("VIP-N", couponDB.GetCouponDetails(couponID).Account);
 		}
 
 		[Fact]
