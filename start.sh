@@ -13,6 +13,8 @@ fi
 SITE=$(realpath "$SITE")
 [ -f "$SITE/App_Data/MeltaRo.db" ] || sqlite3 "$SITE/App_Data/MeltaRo.db" < "$SITE/App_Data/MeltaRo.sql" > /dev/null
 RUN=$(mktemp -d)
+# nginx's worker (nobody, when started as root) writes large request bodies under this folder.
+chmod 755 "$RUN"
 cat > "$RUN/nginx.conf" <<CONF
 pid $RUN/nginx.pid;
 error_log $RUN/error.log;
@@ -20,6 +22,7 @@ daemon off;
 events {}
 http {
   access_log off;
+  charset utf-8;
   client_body_temp_path $RUN/body;
   fastcgi_temp_path $RUN/fastcgi;
   proxy_temp_path $RUN/proxy;

@@ -18,6 +18,7 @@ namespace MeltaRo.Tests
 		public string Page = "";
 		public string Path = "";
 		public int Status;
+		public string ContentType;
 
 		public static Browser SignIn(string name)
 		{
@@ -117,6 +118,7 @@ namespace MeltaRo.Tests
 			using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
 			{
 				Status = (int)response.StatusCode;
+				ContentType = response.ContentType;
 				Path = response.ResponseUri.AbsolutePath;
 				Page = reader.ReadToEnd();
 			}

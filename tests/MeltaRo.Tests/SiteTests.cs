@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MeltaRo.Utility;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace MeltaRo.Tests
@@ -21,6 +22,7 @@ namespace MeltaRo.Tests
 			Browser browser = new Browser();
 			browser.Get("/Admin/Member.aspx");
 			Assert.Equal("/Admin/Login.aspx", browser.Path);
+			Assert.Equal("text/html; charset=utf-8", browser.ContentType);
 
 			browser.Post("txtName", "admin", "txtPassword", "wrong", "btnLogin", "登录");
 			Assert.Contains("会员名或密码错误", browser.Alerts());
@@ -147,10 +149,19 @@ namespace MeltaRo.Tests
 		[Fact]
 		public void MemberListSearchesJumpsTogglesAndDeletes()
 		{
+			// Members 4 to 29 make a second page, and a view state larger than nginx keeps in memory.
+			using (SqliteConnection conn = new SqliteConnection("Data Source=" + Path.Combine(Environment.GetEnvironmentVariable("MELTARO_SITE"), "App_Data/MeltaRo.db") + ";Journal Mode=WAL"))
+			{
+				conn.Open();
+				new SqliteCommand("WITH RECURSIVE n(id) AS (SELECT 4 UNION ALL SELECT id + 1 FROM n WHERE id < 29) INSERT INTO Member (MemberID, Name, Password, Email) SELECT id, 'member' || id, '', 'member' || id || '@example.com' FROM n", conn).ExecuteNonQuery();
+			}
 			Browser browser = Browser.SignIn("admin");
 			browser.Get("/Admin/Member.aspx");
 			Assert.Contains("<td>editor</td><td>editor@example.com</td><td>普通会员</td>", browser.Page);
-			Assert.Contains("会员总数：<font color=blue>3</font>", browser.Page);
+			Assert.Contains("会员总数：<font color=blue>29</font>", browser.Page);
+			browser.Post("__EVENTTARGET", browser.RowCommand(">2</a>"));
+			Assert.Contains("当前页：<font color=red>2</font>", browser.Page);
+			Assert.Contains("<td>member29</td>", browser.Page);
 
 			browser.Post("txtKeyword", "buyer@", "ddlSearch", "Email", "ddlGroup", "1", "btnSearch", "搜索");
 			Assert.Contains("会员总数：<font color=blue>1</font>", browser.Page);
@@ -158,7 +169,7 @@ namespace MeltaRo.Tests
 			browser.Post("txtKeyword", "", "txtPage", "一", "btnJump", "GO");
 			Assert.Contains("请检查是否输入有误", browser.Alerts());
 			browser.Post("txtKeyword", "", "txtPage", "1", "btnJump", "GO");
-			Assert.Contains("会员总数：<font color=blue>3</font>", browser.Page);
+			Assert.Contains("会员总数：<font color=blue>29</font>", browser.Page);
 
 			browser.Post("__EVENTTARGET", "ChangeMemberStatus", "funcID", "2");
 			Assert.Matches("<td>editor</td>.*禁用", browser.Page);
