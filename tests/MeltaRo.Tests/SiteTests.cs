@@ -128,10 +128,10 @@ namespace MeltaRo.Tests
 			Assert.Contains("editor 的权限设置", browser.Page);
 			Assert.Equal(new string[] {"cbxCache"}, Ticked(browser));
 
-			browser.Post("cbxMemberManage", "on", "btnSave", "保存");
+			browser.Post("cbxMemberManage", "on", "cbxHelpCategory", "on", "btnSave", "保存");
 			Assert.Contains("操作已成功", browser.Alerts());
 			browser.Get("/Admin/ManagerPower.aspx?AdminID=2");
-			Assert.Equal(new string[] {"cbxMemberManage", "cbxCache"}, Ticked(browser));
+			Assert.Equal(new string[] {"cbxMemberManage", "cbxHelpCategory", "cbxCache"}, Ticked(browser));
 
 			browser.Post("__EVENTTARGET", "cbxSelectAll", "cbxSelectAll", "on");
 			Assert.Contains("cbxCoupon", Ticked(browser));
@@ -175,6 +175,8 @@ namespace MeltaRo.Tests
 			Assert.Matches("<td>editor</td>.*禁用", browser.Page);
 			browser.Post("__EVENTTARGET", "ChangeMemberStatus", "funcID", "2");
 			Assert.Matches("<td>editor</td>.*正常", browser.Page);
+			browser.Post("__EVENTTARGET", "ChangeMemberStatus", "funcID", "1");
+			Assert.Contains("超级管理员不可以禁用", browser.Alerts());
 
 			browser.Post("__EVENTTARGET", browser.RowCommand("<td>admin</td>"));
 			Assert.Contains("超级管理员不可以删除", browser.Alerts());

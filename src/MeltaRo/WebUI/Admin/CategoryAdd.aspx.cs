@@ -188,6 +188,7 @@ namespace MeltaRo.WebUI.Admin
         private void BindParentCategory()
 		{
 			ddlCategory.Items.Clear();
+			ddlCategories.Items.Clear();
 			CategoryDB categoryDB = new CategoryDB();
 			System.Data.DataTable categories = categoryDB.GetSortCategories(true,false,false, false, false);
 			// Both lists start with the value "0". In ddlCategory it means top level. In

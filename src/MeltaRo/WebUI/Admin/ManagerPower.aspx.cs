@@ -157,14 +157,15 @@ namespace MeltaRo.WebUI.Admin
 		}
 
 		/// <summary>
-		/// Returns false when there is no AdminID in the query string. Otherwise it does a plain
-		/// substring search of the name in the stored power text.
+		/// Returns false when there is no AdminID in the query string. Otherwise it looks for the
+		/// name as a whole entry of the '|'-separated stored power text, so "Help" is not found in
+		/// "HelpCategory|".
 		/// </summary>
 		private bool IsPowerIncluded(string power)
 		{
 			if (Request.QueryString["AdminID"] != null)
 			{
-				if (currentAdmin.Power.IndexOf(power) >= 0)
+				if (("|" + currentAdmin.Power + "|").IndexOf("|" + power + "|") >= 0)
 					return true;
 				else
 					return false;
@@ -287,7 +288,7 @@ namespace MeltaRo.WebUI.Admin
 			bool check = cbxSelectAll.Checked;
 
       this.cbxOrderManage1.Checked = check; 
-      this.cbxOrderManage2.Checked = this.cbxOrderManage3.Checked = this.cbxOrderManage4.Checked = this.cbxOrderManage5.Checked = this.cbxOrderAll.Checked = this.cbxOrderAssign.Checked = this.cbxOrderDelete.Checked = this.cbxOrderNumberRule.Checked = this.cbxOrderReview.Checked = this.cbxProductField.Checked = this.cbxProductCategory.Checked = this.cbxProductManage.Checked = this.cbxProductAdd.Checked = this.cbxManager.Checked = this.cbxMemberManage.Checked = this.cbxCurrency.Checked = this.cbxPayment.Checked = this.cbxShipping.Checked = this.cbxShippingArea.Checked = this.cbxShippingPrice.Checked = this.cbxBulletin.Checked = this.cbxHelpCategory.Checked = this.cbxHelp.Checked = this.cbxArticleCategory.Checked = this.cbxArticle.Checked = this.cbxSystemConfig.Checked = this.cbxSystemBackup.Checked = this.cbxTemplate.Checked = this.cbxUploadFile.Checked = this.cbxCache.Checked = this.cbxLink.Checked = this.cbxAD.Checked = this.cbxPublication.Checked = this.cbxProductReview.Checked = this.cbxGuestReview.Checked = this.cbxEmail.Checked = this.cbxPoll.Checked = this.cbxVisitStat.Checked = this.cbxSaleStat.Checked = this.cbxIP.Checked = this.cbxGiftApply.Checked = this.cbxGift.Checked = this.cbxCoupon.Checked = check;
+      this.cbxOrderManage2.Checked = this.cbxOrderManage3.Checked = this.cbxOrderManage4.Checked = this.cbxOrderManage5.Checked = this.cbxOrderAll.Checked = this.cbxOrderAssign.Checked = this.cbxOrderDelete.Checked = this.cbxOrderNumberRule.Checked = this.cbxOrderReview.Checked = this.cbxProductField.Checked = this.cbxProductCategory.Checked = this.cbxProductManage.Checked = this.cbxProductAdd.Checked = this.cbxManager.Checked = this.cbxMemberManage.Checked = this.cbxMemberGroup.Checked = this.cbxAdvancePayment.Checked = this.cbxCurrency.Checked = this.cbxPayment.Checked = this.cbxShipping.Checked = this.cbxShippingArea.Checked = this.cbxShippingPrice.Checked = this.cbxBulletin.Checked = this.cbxHelpCategory.Checked = this.cbxHelp.Checked = this.cbxArticleCategory.Checked = this.cbxArticle.Checked = this.cbxSystemConfig.Checked = this.cbxSystemBackup.Checked = this.cbxTemplate.Checked = this.cbxUploadFile.Checked = this.cbxCache.Checked = this.cbxLink.Checked = this.cbxAD.Checked = this.cbxPublication.Checked = this.cbxProductReview.Checked = this.cbxGuestReview.Checked = this.cbxEmail.Checked = this.cbxPoll.Checked = this.cbxVisitStat.Checked = this.cbxSaleStat.Checked = this.cbxIP.Checked = this.cbxGiftApply.Checked = this.cbxGift.Checked = this.cbxCoupon.Checked = check;
 		}
     /// <summary>
     /// These names must match the control IDs in the markup, because Web Forms binds protected

@@ -119,6 +119,12 @@ namespace MeltaRo.WebUI.Admin
         public void ChangeMemberStatus_Click(object sender, System.EventArgs e)
         {
             int id = int.Parse(this.funcID.Value);
+            // Member ID 1 is never disabled, as it is never marked deleted.
+            if (id == 1)
+            {
+                Response.Write(WebUtils.ShowMsg("超级管理员不可以禁用"));
+                return;
+            }
             MemberDetails member = memberDB.GetMemberDetails(id);
 
             // A status of 1 becomes 0. Any other status, including -1, becomes 1.
