@@ -1,6 +1,5 @@
 // Part of the OLE DB stand-in: turns the SQL Server forms the project's SQL uses into SQLite's.
 using System;
-using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -24,8 +23,10 @@ namespace System.Data.OleDb
 
 		private static string TranslateCode(string code)
 		{
-			// A datetime column compared with today's date in style 105 is compared with today, midnight.
-			code = Regex.Replace(code, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*105\s*\)", "date('now','localtime')", RegexOptions.IgnoreCase);
+			// Today's date as text, compared with a datetime column, is read as a date in SQL Server's
+			// default month-day-year order: style 112 (yyyymmdd) is today, midnight; style 105
+			// (dd-mm-yyyy) is read with day and month swapped, and after the 12th is no date at all.
+			code = Regex.Replace(code, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*(105|112)\s*\)", m => m.Groups[1].Value == "112" ? "date('now','localtime')" : "date(strftime('%Y-%d-%m','now','localtime'))", RegexOptions.IgnoreCase);
 			code = Regex.Replace(code, @"GETDATE\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
 			// avg() of an int column is an int in SQL Server, the fraction cut off.
 			return Regex.Replace(code, @"\bavg\s*\(([^()]*)\)", "CAST(avg($1) AS INTEGER)", RegexOptions.IgnoreCase);
@@ -35,11 +36,6 @@ namespace System.Data.OleDb
 		{
 			if (literal.StartsWith("N"))
 				literal = literal.Substring(1);
-			// A date written into the SQL as a DateTime's text in the current culture is stored in
-			// ISO form, so that it reads back as a date and compares in date order.
-			DateTime date;
-			if (DateTime.TryParseExact(literal.Trim('\''), "G", CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
-				return "'" + date.ToString("yyyy-MM-dd HH:mm:ss") + "'";
 			return literal;
 		}
 	}

@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Globalization;
+using System.Threading;
 using MeltaRo.Utility;
 using Xunit;
 
@@ -43,13 +45,33 @@ namespace MeltaRo.Tests
 		}
 
 		[Fact]
-		public void TextEndingInNOrLikeADateIsStoredAsGiven()
+		public void RatesAndAmountsKeepTheirFractionUnderACommaCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				CurrencyDB currencyDB = new CurrencyDB();
+				int euro = currencyDB.AddCurrency("欧元", "EUR", "€", 7.5m, false);
+				Assert.Equal(1, currencyDB.UpdateCurrency(euro, "欧元", "EUR", "€", 7.25m, false));
+				Assert.Equal(7.25m, currencyDB.GetCurrencyDetails(euro).Rate);
+				CouponDB couponDB = new CouponDB();
+				int couponID = couponDB.AddCoupon("券", "D1", "5", 99.5m, DateTime.Today, 0, 0, "", "", 0, "", 1, "", 1, DateTime.Today, 1, 0);
+				Assert.Equal(99.5m, couponDB.GetCouponDetails(couponID).LowestConsumption);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
+		public void TextEndingInNIsStoredAsGiven()
 		{
 			ProductFieldDB productFieldDB = new ProductFieldDB();
 			int fieldID = productFieldDB.AddProductField("Block N", "Y|N", false, false, false);
 			Assert.Equal("Block N", productFieldDB.GetProductFieldName(fieldID));
 			Assert.Equal("Y|N", productFieldDB.GetProductFieldValues(fieldID));
-			Assert.Equal("1.2.3", productFieldDB.GetProductFieldValues(productFieldDB.AddProductField("版本", "1.2.3", false, false, false)));
 
 			CouponDB couponDB = new CouponDB();
 			int couponID = couponDB.AddCoupon("券", "C1", "5", 0m, DateTime.Today, 0, 0, "", "", 0, "", 1, "", 1, DateTime.Today, 1, 0);

@@ -56,7 +56,7 @@ namespace MeltaRo.Utility
 		public OleDbDataReader GetCoupons(int memberID)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmd = new OleDbCommand("SELECT CouponMemberID,Name,Account,Type,Price,LowestConsumption,CouponMember.Exchangetime,ExpireDate,CouponMember.Usetime FROM CouponMember,Coupon WHERE CouponMember.MemberID = " + memberID + " and CouponMember.CouponID = Coupon.CouponID and Coupon.[ExpireDate] >= CONVERT(varchar(100), GETDATE(), 105) and CouponMember.Usetime is null ORDER BY CouponMemberID DESC", conn);
+			OleDbCommand cmd = new OleDbCommand("SELECT CouponMemberID,Name,Account,Type,Price,LowestConsumption,CouponMember.Exchangetime,ExpireDate,CouponMember.Usetime FROM CouponMember,Coupon WHERE CouponMember.MemberID = " + memberID + " and CouponMember.CouponID = Coupon.CouponID and Coupon.[ExpireDate] >= CONVERT(varchar(100), GETDATE(), 112) and CouponMember.Usetime is null ORDER BY CouponMemberID DESC", conn);
 			conn.Open();
 			//将连接池打开后的连接交给OleDbDataReader
 			return cmd.ExecuteReader(CommandBehavior.CloseConnection);
@@ -144,11 +144,14 @@ namespace MeltaRo.Utility
 			string max = cmd.ExecuteScalar().ToString();
 			int couponID = int.Parse(max == "" ? "1" : max.ToString());
 
-			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,score,Memberdiscount,Type,Remake,CouponType,ExchangeExpireDate,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?," + lowestConsumption + ",'" + expireDate + "'," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "'," + score + ",'" + memberdiscount.Replace("'","''") + "'," + type + ",?," + couponType +",'" + exchangeExpireDate + "'," + couponCount + "," + readyExchangeCount + ")", conn);
+			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,score,Memberdiscount,Type,Remake,CouponType,ExchangeExpireDate,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?,?,?," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "'," + score + ",'" + memberdiscount.Replace("'","''") + "'," + type + ",?," + couponType +",?," + couponCount + "," + readyExchangeCount + ")", conn);
 			cmdInsert.Parameters.AddWithValue("@Name", name ?? "");
 			cmdInsert.Parameters.AddWithValue("@Account", account ?? "");
 			cmdInsert.Parameters.AddWithValue("@Price", price ?? "");
+			cmdInsert.Parameters.AddWithValue("@LowestConsumption", lowestConsumption);
+			cmdInsert.Parameters.AddWithValue("@ExpireDate", expireDate);
 			cmdInsert.Parameters.AddWithValue("@Remake", remake ?? "");
+			cmdInsert.Parameters.AddWithValue("@ExchangeExpireDate", exchangeExpireDate);
 			try{
 				cmdInsert.ExecuteNonQuery();
 			}
@@ -194,10 +197,12 @@ namespace MeltaRo.Utility
 			string max = cmd.ExecuteScalar().ToString();
 			int couponID = int.Parse(max == "" ? "1" : max.ToString());
 
-			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,Memberdiscount,Type,Remake,CouponType,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?," + lowestConsumption + ",'" + expireDate + "'," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "','" +memberdiscount.Replace("'","''")+ "'," + type + ",?," + couponType +","+addSum+","+ addSum +")", conn);
+			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,Memberdiscount,Type,Remake,CouponType,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?,?,?," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "','" +memberdiscount.Replace("'","''")+ "'," + type + ",?," + couponType +","+addSum+","+ addSum +")", conn);
 			cmdInsert.Parameters.AddWithValue("@Name", name ?? "");
 			cmdInsert.Parameters.AddWithValue("@Account", account ?? "");
 			cmdInsert.Parameters.AddWithValue("@Price", price ?? "");
+			cmdInsert.Parameters.AddWithValue("@LowestConsumption", lowestConsumption);
+			cmdInsert.Parameters.AddWithValue("@ExpireDate", expireDate);
 			cmdInsert.Parameters.AddWithValue("@Remake", remake ?? "");
 			try{
 				cmdInsert.ExecuteNonQuery();
@@ -215,13 +220,20 @@ namespace MeltaRo.Utility
 				while(readeruserID.Read())
 				{
 					OleDbConnection connMember = new OleDbConnection(ConnectionString.GetConnectionString());
-					connMember.Open();
-					OleDbCommand cmdInsertMessage = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", connMember);
-					string couponMemberID = cmdInsertMessage.ExecuteScalar().ToString();
-					int CouponMemberID = int.Parse(couponMemberID == "" ? "1" : couponMemberID.ToString());
-					OleDbCommand cmdInsertCouponMember = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + CouponMemberID + "," + couponID + "," + readeruserID.GetInt32(0) + ",'" + DateTime.Now + "')", connMember);
-					cmdInsertCouponMember.ExecuteNonQuery();
-					connMember.Close();
+					try
+					{
+						connMember.Open();
+						OleDbCommand cmdInsertMessage = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", connMember);
+						string couponMemberID = cmdInsertMessage.ExecuteScalar().ToString();
+						int CouponMemberID = int.Parse(couponMemberID == "" ? "1" : couponMemberID.ToString());
+						OleDbCommand cmdInsertCouponMember = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + CouponMemberID + "," + couponID + "," + readeruserID.GetInt32(0) + ",?)", connMember);
+						cmdInsertCouponMember.Parameters.AddWithValue("@Exchangetime", DateTime.Now);
+						cmdInsertCouponMember.ExecuteNonQuery();
+					}
+					finally
+					{
+						connMember.Close();
+					}
 				}
 				
 			}
@@ -241,7 +253,8 @@ namespace MeltaRo.Utility
 		public int UpdateCoupon(int couponID, string account, string password, string name, DateTime expireDate, string price, int status, int memberID)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmd = new OleDbCommand("UPDATE Coupon SET Account = N'" + account.Replace("'","''") + "',Password = N'" + password.Replace("'","''") + "',Name = N'" + name.Replace("'","''") + "',ExpireDate = '" + expireDate + "',Price = ?,Status = " + status + ",MemberID = " + memberID + " WHERE CouponID = " + couponID, conn);
+			OleDbCommand cmd = new OleDbCommand("UPDATE Coupon SET Account = N'" + account.Replace("'","''") + "',Password = N'" + password.Replace("'","''") + "',Name = N'" + name.Replace("'","''") + "',ExpireDate = ?,Price = ?,Status = " + status + ",MemberID = " + memberID + " WHERE CouponID = " + couponID, conn);
+			cmd.Parameters.AddWithValue("@ExpireDate", expireDate);
 			cmd.Parameters.AddWithValue("@Price", price ?? "");
 
 			int result = 0;
@@ -345,7 +358,8 @@ namespace MeltaRo.Utility
 				OleDbCommand cmdInsert = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", conn); //兑换优惠券
 				string max = cmdInsert.ExecuteScalar().ToString();
 				int couponMemberID = int.Parse(max == "" ? "1" : max.ToString()); //取得CouponMember表中最大的ID并顺序增加1
-				OleDbCommand cmdInsertMessage = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + memberID + ",'" + exchangetime + "')", conn);
+				OleDbCommand cmdInsertMessage = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + memberID + ",?)", conn);
+				cmdInsertMessage.Parameters.AddWithValue("@Exchangetime", exchangetime);
 				result = cmdInsertMessage.ExecuteNonQuery();
 			}
 			catch
@@ -428,7 +442,7 @@ namespace MeltaRo.Utility
 		public DataSet GetDHCoupon(int type)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbDataAdapter adapter = new OleDbDataAdapter("SELECT * FROM Coupon where MemberID=0 and Type=" + type + " and CouponType=1 and [ExpireDate] >= CONVERT(varchar(100), GETDATE(), 105) ORDER BY CouponID", conn);
+			OleDbDataAdapter adapter = new OleDbDataAdapter("SELECT * FROM Coupon where MemberID=0 and Type=" + type + " and CouponType=1 and [ExpireDate] >= CONVERT(varchar(100), GETDATE(), 112) ORDER BY CouponID", conn);
 			DataSet ds = new DataSet();
 			conn.Open();
 			adapter.Fill(ds, "Coupons");
@@ -500,7 +514,8 @@ namespace MeltaRo.Utility
 			int result = 0;
 			try
 			{
-				OleDbCommand cmdUpdateCouponReviews = new OleDbCommand("UPDATE CouponMember SET Usetime = '" + usetime + "' WHERE CouponID = " + CouponID + " And MemberID = "+memberID+"", conn);
+				OleDbCommand cmdUpdateCouponReviews = new OleDbCommand("UPDATE CouponMember SET Usetime = ? WHERE CouponID = " + CouponID + " And MemberID = "+memberID+"", conn);
+				cmdUpdateCouponReviews.Parameters.AddWithValue("@Usetime", usetime);
 				result = cmdUpdateCouponReviews.ExecuteNonQuery();
 			}
 			catch

@@ -79,7 +79,8 @@ namespace MeltaRo.Utility
 			int currencyID = int.Parse(max == "" ? "1" : max.ToString());
 
 
-			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO [Currency] (CurrencyID,[Name],Code,Sign,Rate,IsDefault) VALUES (" + currencyID + ",'" + name.Replace("'","''") + "','" + code.Replace("'","''") + "','" + sign.Replace("'","''") + "'," + rate + "," + (isDefault?"1":"0") + ")", conn);
+			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO [Currency] (CurrencyID,[Name],Code,Sign,Rate,IsDefault) VALUES (" + currencyID + ",'" + name.Replace("'","''") + "','" + code.Replace("'","''") + "','" + sign.Replace("'","''") + "',?," + (isDefault?"1":"0") + ")", conn);
+			cmdInsert.Parameters.AddWithValue("@Rate", rate);
 			try
 			{
 				cmdInsert.ExecuteNonQuery();
@@ -100,7 +101,8 @@ namespace MeltaRo.Utility
 		public int UpdateCurrency(int currencyID, string name, string code, string sign, decimal rate, bool isDefault)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmd = new OleDbCommand("UPDATE [Currency] SET\t[Name] = '" + name.Replace("'","''") + "',Code = '" + code.Replace("'","''") + "',Sign = '" + sign.Replace("'","''") + "',Rate = "+rate+",IsDefault = " + (isDefault?"1":"0") + " WHERE CurrencyID = " + currencyID, conn);
+			OleDbCommand cmd = new OleDbCommand("UPDATE [Currency] SET\t[Name] = '" + name.Replace("'","''") + "',Code = '" + code.Replace("'","''") + "',Sign = '" + sign.Replace("'","''") + "',Rate = ?,IsDefault = " + (isDefault?"1":"0") + " WHERE CurrencyID = " + currencyID, conn);
+			cmd.Parameters.AddWithValue("@Rate", rate);
 			
 			int result = 0;
 			try

@@ -48,10 +48,13 @@ namespace MeltaRo.Utility
 			try { 
 				conn.Open();
                 result = SelectCommand.ExecuteScalar().ToString();
-				conn.Close();
 			}
 			catch
 			{}
+			finally
+			{
+				conn.Close();
+			}
 			return result;
 		}
 
@@ -65,10 +68,13 @@ namespace MeltaRo.Utility
 			{
 				conn.Open();
                 result = SelectCommand.ExecuteScalar().ToString();
-				conn.Close();
 			}
 			catch
 			{}
+			finally
+			{
+				conn.Close();
+			}
 			return result;
 		}
 		public OleDbDataReader GetProductFields()

@@ -75,12 +75,12 @@ namespace MeltaRo.Utility
 			email.Replace("'","''")+ "'," +
 			(hideEmail ? "1" : "0") + ",'" +
 			body.Replace("'","''")+ "','" +
-			reply.Replace("'","''")+ "','" +
-			addTime + "','" +
+			reply.Replace("'","''")+ "',?,'" +
 			iP.Replace("'","''")+ "'," +
 			memberID + "," +
 			status + "," +
 			score + ")",myConnection);
+			myCommand.Parameters.AddWithValue("@AddTime", addTime);
 			try
 			{
 				myCommand.ExecuteNonQuery();
