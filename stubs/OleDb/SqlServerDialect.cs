@@ -23,10 +23,8 @@ namespace System.Data.OleDb
 
 		private static string TranslateCode(string code)
 		{
-			// Today's date as text, compared with a datetime column, is read as a date in SQL Server's
-			// default month-day-year order: style 112 (yyyymmdd) is today, midnight; style 105
-			// (dd-mm-yyyy) is read with day and month swapped, and after the 12th is no date at all.
-			code = Regex.Replace(code, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*(105|112)\s*\)", m => m.Groups[1].Value == "112" ? "date('now','localtime')" : "date(strftime('%Y-%d-%m','now','localtime'))", RegexOptions.IgnoreCase);
+			// A datetime column compared with today's date in style 112 (yyyymmdd) is compared with today, midnight.
+			code = Regex.Replace(code, @"CONVERT\s*\(\s*varchar\s*\(\s*\d+\s*\)\s*,\s*GETDATE\s*\(\s*\)\s*,\s*112\s*\)", "date('now','localtime')", RegexOptions.IgnoreCase);
 			code = Regex.Replace(code, @"GETDATE\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
 			// avg() of an int column is an int in SQL Server, the fraction cut off.
 			return Regex.Replace(code, @"\bavg\s*\(([^()]*)\)", "CAST(avg($1) AS INTEGER)", RegexOptions.IgnoreCase);
