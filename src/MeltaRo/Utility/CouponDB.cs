@@ -453,8 +453,7 @@ namespace MeltaRo.Utility
 		public DataSet GetCouponss(string keys)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbDataAdapter adapter = null;
-			adapter = new OleDbDataAdapter("SELECT * FROM Coupon " + keys + " ORDER BY CouponID DESC",conn);
+			OleDbDataAdapter adapter = new OleDbDataAdapter("SELECT * FROM Coupon " + keys + " ORDER BY CouponID DESC",conn);
 			DataSet ds = new DataSet();
 			adapter.Fill(ds);
 			return ds;

@@ -216,33 +216,28 @@ namespace MeltaRo.WebUI.Admin
 		/// </summary>
 		private void lbtUpdate_Click(object sender, System.EventArgs e)
 		{
-			MeltaRo.Utility.ConfigDB dataoption = new MeltaRo.Utility.ConfigDB();
 			RemoveAllCaches();
 			Response.Write("<div align=center>成功更新Default.aspx</div>");
 		}
 		private void lbtUpdateList_Click(object sender, System.EventArgs e)
 		{
-			MeltaRo.Utility.ConfigDB dataoption = new MeltaRo.Utility.ConfigDB();
 			RemoveAllCaches();
 			Response.Write("<div align=center>成功更新List.aspx</div>");
 		}
 
 		private void lbtUpdateNews_Click(object sender, System.EventArgs e)
 		{
-			MeltaRo.Utility.ConfigDB dataoption = new MeltaRo.Utility.ConfigDB();
 			RemoveAllCaches();
 			Response.Write("<div align=center>成功更新NewsIndex.aspx</div>");
 		}
 
 		private void lbtUpdatePrice_Click(object sender, System.EventArgs e)
 		{
-			MeltaRo.Utility.ConfigDB dataoption = new MeltaRo.Utility.ConfigDB();
 			RemoveAllCaches();
 			Response.Write("<div align=center>成功更新Price.aspx</div>");
 		}
 		private void lbtUpdateSearch_Click(object sender, System.EventArgs e)
 		{
-			MeltaRo.Utility.ConfigDB dataoption = new MeltaRo.Utility.ConfigDB();
 			RemoveAllCaches();
 			Response.Write("<div align=center>成功更新Search.aspx</div>");
 		}

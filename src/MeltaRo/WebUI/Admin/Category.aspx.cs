@@ -217,8 +217,6 @@ namespace MeltaRo.WebUI.Admin
 			categoryDB.ResetAllCategory(parentID);
 
 			BindCategoryList();
-
-			MeltaRo.Utility.ConfigDB shopconfig = new MeltaRo.Utility.ConfigDB();
 		}
 
 		/// <summary>
@@ -248,8 +246,6 @@ namespace MeltaRo.WebUI.Admin
 		private void lee_Click(object sender, System.EventArgs e)
 		{
 			int pageIndex = 1;
-			CategoryDB categorydb = new CategoryDB();
-			DataTable categorys = new DataTable();
 			if ((Request.QueryString["Page"] != "") && (Request.QueryString["Page"] != null)) pageIndex = int.Parse(Request.QueryString["Page"].Trim());
 			Response.Write(WebUtils.Redirect("Category.aspx?Page="+pageIndex+"&PageSize="+Request.QueryString["PageSize"]));
 		}
@@ -271,7 +267,6 @@ namespace MeltaRo.WebUI.Admin
 			try
 			{
 				int intPageSize=10;
-				string strKeyword=Request.QueryString["keyword"];
 				int intCatId=0;
 				if ((Request.QueryString["PageSize"] != "") && (Request.QueryString["PageSize"] != null)) intPageSize = int.Parse(Request.QueryString["PageSize"].Trim());
 				if ((Request.QueryString["CatID"] != "") && (Request.QueryString["CatID"] != null)) intCatId = int.Parse(Request.QueryString["CatID"].Trim());

@@ -331,7 +331,6 @@ namespace MeltaRo.WebUI.Admin
 					ftbTopAD.Text.Trim(),DateTime.Now,0);
 				if (oldParentID!=int.Parse(parentID)) categoryDB.ResetAllCategory(categoryID);
 
-				MeltaRo.Utility.ConfigDB shopconfig=new MeltaRo.Utility.ConfigDB();
 				Response.Write(WebUtils.ShowMsg("修改成功"));
 				Response.Write(WebUtils.Redirect("Category.aspx"));
 			}
@@ -341,9 +340,7 @@ namespace MeltaRo.WebUI.Admin
 			if (config.html != "")
 			{
 				string url="http://"+Request.ServerVariables["server_name"] + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
-				string strpar="";
-				strpar=url+"Default.aspx";
-				WebUtils.CreateHtml(strpar,"Index", "");
+				WebUtils.CreateHtml(url+"Default.aspx","Index", "");
                 RemoveAllCaches();
 			}			
 		}
