@@ -142,7 +142,7 @@ namespace MeltaRo.Utility
 			conn.Open();
 			OleDbCommand cmd = new OleDbCommand("SELECT Max(CouponID) + 1 FROM Coupon", conn);
 			string max = cmd.ExecuteScalar().ToString();
-			int couponID = int.Parse(max == "" ? "1" : max.ToString());
+			int couponID = int.Parse(max == "" ? "1" : max);
 
 			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,score,Memberdiscount,Type,Remake,CouponType,ExchangeExpireDate,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?,?,?," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "'," + score + ",'" + memberdiscount.Replace("'","''") + "'," + type + ",?," + couponType +",?," + couponCount + "," + readyExchangeCount + ")", conn);
 			cmdInsert.Parameters.AddWithValue("@Name", name ?? "");
@@ -178,7 +178,7 @@ namespace MeltaRo.Utility
 			OleDbDataReader reader = cmdNames.ExecuteReader(); 
 			while(reader.Read()) 
 			{ 
-				names = names + reader.GetString(0).ToString()+","; 
+				names = names + reader.GetString(0)+","; 
 			} 
 			reader.Close(); 
 			string[] s = memberNames.Split(',');
@@ -195,7 +195,7 @@ namespace MeltaRo.Utility
 			}
 			OleDbCommand cmd = new OleDbCommand("SELECT Max(CouponID) + 1 FROM Coupon", conn);
 			string max = cmd.ExecuteScalar().ToString();
-			int couponID = int.Parse(max == "" ? "1" : max.ToString());
+			int couponID = int.Parse(max == "" ? "1" : max);
 
 			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO Coupon (CouponID,Name,Account,Price,LowestConsumption,ExpireDate,Status,MemberID,ThumbnailImg,GiftPic,Memberdiscount,Type,Remake,CouponType,CouponCount,ReadyExchangeCount) VALUES (" + couponID + ",?,?,?,?,?," + status + "," + memberID + ",'" +thumbnailImg.Replace("'","''")+ "','" +giftPic.Replace("'","''")+ "','" +memberdiscount.Replace("'","''")+ "'," + type + ",?," + couponType +","+addSum+","+ addSum +")", conn);
 			cmdInsert.Parameters.AddWithValue("@Name", name ?? "");
@@ -225,7 +225,7 @@ namespace MeltaRo.Utility
 						connMember.Open();
 						OleDbCommand cmdInsertMessage = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", connMember);
 						string couponMemberID = cmdInsertMessage.ExecuteScalar().ToString();
-						int CouponMemberID = int.Parse(couponMemberID == "" ? "1" : couponMemberID.ToString());
+						int CouponMemberID = int.Parse(couponMemberID == "" ? "1" : couponMemberID);
 						OleDbCommand cmdInsertCouponMember = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + CouponMemberID + "," + couponID + "," + readeruserID.GetInt32(0) + ",?)", connMember);
 						cmdInsertCouponMember.Parameters.AddWithValue("@Exchangetime", DateTime.Now);
 						cmdInsertCouponMember.ExecuteNonQuery();
@@ -357,7 +357,7 @@ namespace MeltaRo.Utility
 				result = cmdUpdateCouponCount.ExecuteNonQuery();
 				OleDbCommand cmdInsert = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", conn); //兑换优惠券
 				string max = cmdInsert.ExecuteScalar().ToString();
-				int couponMemberID = int.Parse(max == "" ? "1" : max.ToString()); //取得CouponMember表中最大的ID并顺序增加1
+				int couponMemberID = int.Parse(max == "" ? "1" : max); //取得CouponMember表中最大的ID并顺序增加1
 				OleDbCommand cmdInsertMessage = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + memberID + ",?)", conn);
 				cmdInsertMessage.Parameters.AddWithValue("@Exchangetime", exchangetime);
 				result = cmdInsertMessage.ExecuteNonQuery();

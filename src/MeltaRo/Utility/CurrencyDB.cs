@@ -76,7 +76,7 @@ namespace MeltaRo.Utility
 			OleDbCommand cmd = new OleDbCommand("SELECT Max(CurrencyID) + 1 FROM [Currency]", conn);
 			//取得货币表中最大的ID并顺序增加1
 			string max = cmd.ExecuteScalar().ToString();
-			int currencyID = int.Parse(max == "" ? "1" : max.ToString());
+			int currencyID = int.Parse(max == "" ? "1" : max);
 
 
 			OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO [Currency] (CurrencyID,[Name],Code,Sign,Rate,IsDefault) VALUES (" + currencyID + ",'" + name.Replace("'","''") + "','" + code.Replace("'","''") + "','" + sign.Replace("'","''") + "',?," + (isDefault?"1":"0") + ")", conn);

@@ -176,7 +176,7 @@ namespace MeltaRo.Utility
 			myConnection.Open();
 			OleDbCommand myMaxCommand = new OleDbCommand("SELECT Max(ProductFieldID) + 1 FROM ProductField", myConnection);
 			string resultMax = myMaxCommand.ExecuteScalar().ToString();
-			int  intResult = int.Parse(resultMax==""?"1":resultMax.ToString());
+			int  intResult = int.Parse(resultMax==""?"1":resultMax);
 			OleDbCommand myCommand = new OleDbCommand("INSERT INTO ProductField" + 
 						" (ProductFieldID,FieldName,FieldValues,AddToAdvSearch,IsMultiple,IsChoice)" +
 						" VALUES (" +

@@ -74,7 +74,7 @@ namespace MeltaRo.Utility
 			myConnection.Open();
 			OleDbCommand myMaxCommand = new OleDbCommand("SELECT Max(ReceiverAddressID) + 1 FROM ReceiverAddress", myConnection);
 			string resultMax = myMaxCommand.ExecuteScalar().ToString();
-			int  intResult = int.Parse(resultMax==""?"1":resultMax.ToString());
+			int  intResult = int.Parse(resultMax==""?"1":resultMax);
 			OleDbCommand myCommand = new OleDbCommand("INSERT INTO ReceiverAddress" + 
 						" (ReceiverAddressID,ReceiverName,ReceiverAddress,ReceiverZip,ReceiverPhone,ReceiverMobile,MemberID)" +
 						" VALUES (" +

@@ -65,7 +65,7 @@ namespace MeltaRo.Utility
 			myConnection.Open();
 			OleDbCommand myMaxCommand = new OleDbCommand("SELECT Max(ReviewID) + 1 FROM Review", myConnection);
 			string resultMax = myMaxCommand.ExecuteScalar().ToString();
-			int  intResult = int.Parse(resultMax==""?"1":resultMax.ToString());
+			int  intResult = int.Parse(resultMax==""?"1":resultMax);
 			OleDbCommand myCommand = new OleDbCommand("INSERT INTO Review" + 
 						" (ReviewID,ProductID,UserName,Email,HideEmail,Body,Reply,AddTime,IP,MemberID,Status,Score)" +
 						" VALUES (" +

@@ -252,7 +252,7 @@ namespace MeltaRo.WebUI.Admin
 
 		private void showSum_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			int intPageSize = int.Parse(showSum.SelectedItem.Value.ToString());
+			int intPageSize = int.Parse(showSum.SelectedItem.Value);
 			// Omitting Page sends the user back to page 1 with the new size.
 			Response.Write(WebUtils.Redirect("Category.aspx?PageSize="+intPageSize));
 
@@ -276,17 +276,17 @@ namespace MeltaRo.WebUI.Admin
 				if (int.Parse(txtGOPage.Text.Trim())>GetTotalPage(count,intPageSize))
 				{
 					Response.Write(WebUtils.ShowMsg(GetResourceString("InputError")));
-					Response.Write(WebUtils.Redirect((string)("Category.aspx?PageSize="+Request.QueryString["PageSize"])));
+					Response.Write(WebUtils.Redirect("Category.aspx?PageSize="+Request.QueryString["PageSize"]));
 				}
 				else
 				{
-					Response.Write(WebUtils.Redirect((string)("Category.aspx?Page="+txtGOPage.Text.Trim()+"&PageSize="+Request.QueryString["PageSize"])));
+					Response.Write(WebUtils.Redirect("Category.aspx?Page="+txtGOPage.Text.Trim()+"&PageSize="+Request.QueryString["PageSize"]));
 				}
 			}
 			catch
 			{
 				Response.Write(WebUtils.ShowMsg(GetResourceString("InputError")));
-				Response.Write(WebUtils.Redirect((string)("Category.aspx")));
+				Response.Write(WebUtils.Redirect("Category.aspx"));
 			}
 		}
 	}
