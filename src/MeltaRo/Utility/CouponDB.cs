@@ -181,16 +181,16 @@ namespace MeltaRo.Utility
 				names = names + reader.GetString(0)+","; 
 			} 
 			reader.Close(); 
-			string[] s = memberNames.Split(',');
-			for(int i=0;i<s.Length;i++)
+			string[] memberNameList = memberNames.Split(',');
+			for(int i=0;i<memberNameList.Length;i++)
 			{
-				if(WebUtils.LeeAddSign(names).IndexOf(WebUtils.LeeAddSign(s[i]))>=0)
+				if(WebUtils.LeeAddSign(names).IndexOf(WebUtils.LeeAddSign(memberNameList[i]))>=0)
 				{
 					addSum=addSum+1;
 				}
 				else
 				{
-					wrong=wrong+s[i]+",";
+					wrong=wrong+memberNameList[i]+",";
 				}
 			}
 			OleDbCommand cmd = new OleDbCommand("SELECT Max(CouponID) + 1 FROM Coupon", conn);
@@ -207,26 +207,26 @@ namespace MeltaRo.Utility
 			try{
 				cmdInsert.ExecuteNonQuery();
 				string placeholders = "";
-				for(int i=0;i<s.Length;i++)
+				for(int i=0;i<memberNameList.Length;i++)
 				{
 					placeholders = placeholders + (i == 0 ? "" : ",") + "?";
 				}
 				OleDbCommand cmdselectMemberID = new OleDbCommand("select MemberID from Member where Name in (" + placeholders + ")",conn);
-				for(int i=0;i<s.Length;i++)
+				for(int i=0;i<memberNameList.Length;i++)
 				{
-					cmdselectMemberID.Parameters.AddWithValue("@Name" + i, s[i]);
+					cmdselectMemberID.Parameters.AddWithValue("@Name" + i, memberNameList[i]);
 				}
-				OleDbDataReader readeruserID = cmdselectMemberID.ExecuteReader(); 
-				while(readeruserID.Read())
+				OleDbDataReader readerMemberID = cmdselectMemberID.ExecuteReader(); 
+				while(readerMemberID.Read())
 				{
 					OleDbConnection connMember = new OleDbConnection(ConnectionString.GetConnectionString());
 					try
 					{
 						connMember.Open();
-						OleDbCommand cmdInsertMessage = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", connMember);
-						string couponMemberID = cmdInsertMessage.ExecuteScalar().ToString();
-						int CouponMemberID = int.Parse(couponMemberID == "" ? "1" : couponMemberID);
-						OleDbCommand cmdInsertCouponMember = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + CouponMemberID + "," + couponID + "," + readeruserID.GetInt32(0) + ",?)", connMember);
+						OleDbCommand cmdMaxID = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", connMember);
+						string maxID = cmdMaxID.ExecuteScalar().ToString();
+						int couponMemberID = int.Parse(maxID == "" ? "1" : maxID);
+						OleDbCommand cmdInsertCouponMember = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + readerMemberID.GetInt32(0) + ",?)", connMember);
 						cmdInsertCouponMember.Parameters.AddWithValue("@Exchangetime", DateTime.Now);
 						cmdInsertCouponMember.ExecuteNonQuery();
 					}
@@ -355,12 +355,12 @@ namespace MeltaRo.Utility
 			{
 				OleDbCommand cmdUpdateCouponCount = new OleDbCommand("UPDATE Coupon SET ReadyExchangeCount = ReadyExchangeCount + 1 WHERE CouponID = " + couponID, conn);
 				result = cmdUpdateCouponCount.ExecuteNonQuery();
-				OleDbCommand cmdInsert = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", conn); //兑换优惠券
-				string max = cmdInsert.ExecuteScalar().ToString();
+				OleDbCommand cmdMaxID = new OleDbCommand("SELECT Max(CouponMemberID) + 1 FROM CouponMember", conn); //兑换优惠券
+				string max = cmdMaxID.ExecuteScalar().ToString();
 				int couponMemberID = int.Parse(max == "" ? "1" : max); //取得CouponMember表中最大的ID并顺序增加1
-				OleDbCommand cmdInsertMessage = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + memberID + ",?)", conn);
-				cmdInsertMessage.Parameters.AddWithValue("@Exchangetime", exchangetime);
-				result = cmdInsertMessage.ExecuteNonQuery();
+				OleDbCommand cmdInsert = new OleDbCommand("INSERT INTO CouponMember (CouponMemberID,CouponID,MemberID,Exchangetime) VALUES (" + couponMemberID + "," + couponID + "," + memberID + ",?)", conn);
+				cmdInsert.Parameters.AddWithValue("@Exchangetime", exchangetime);
+				result = cmdInsert.ExecuteNonQuery();
 			}
 			catch
 			{
@@ -398,11 +398,11 @@ namespace MeltaRo.Utility
 		public string SelectCouponPrice(int couponID)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmdSelectComment = new OleDbCommand("SELECT Price from Coupon WHERE CouponID = " + couponID, conn);
+			OleDbCommand cmdSelectPrice = new OleDbCommand("SELECT Price from Coupon WHERE CouponID = " + couponID, conn);
 			conn.Open();
 			string result = "";
-			if(cmdSelectComment.ExecuteScalar() != null)
-				result = cmdSelectComment.ExecuteScalar().ToString();
+			if(cmdSelectPrice.ExecuteScalar() != null)
+				result = cmdSelectPrice.ExecuteScalar().ToString();
 			else
 				result = " ";
 			conn.Close();
@@ -412,11 +412,11 @@ namespace MeltaRo.Utility
 		public string SelectCouponConditions(int couponID)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmdSelectComment = new OleDbCommand("SELECT Conditions from Coupon WHERE CouponID = " + couponID, conn);
+			OleDbCommand cmdSelectConditions = new OleDbCommand("SELECT Conditions from Coupon WHERE CouponID = " + couponID, conn);
 			conn.Open();
 			string result = "";
-			if(cmdSelectComment.ExecuteScalar() != null)
-				result = cmdSelectComment.ExecuteScalar().ToString();
+			if(cmdSelectConditions.ExecuteScalar() != null)
+				result = cmdSelectConditions.ExecuteScalar().ToString();
 			else
 				result = " ";
 			conn.Close();
@@ -426,11 +426,11 @@ namespace MeltaRo.Utility
 		public string SelectCouponAccount(int couponID)
 		{
 			OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-			OleDbCommand cmdSelectComment = new OleDbCommand("SELECT Account from Coupon WHERE CouponID = " + couponID, conn);
+			OleDbCommand cmdSelectAccount = new OleDbCommand("SELECT Account from Coupon WHERE CouponID = " + couponID, conn);
 			conn.Open();
 			string result = "";
-			if(cmdSelectComment.ExecuteScalar() != null)
-				result = cmdSelectComment.ExecuteScalar().ToString();
+			if(cmdSelectAccount.ExecuteScalar() != null)
+				result = cmdSelectAccount.ExecuteScalar().ToString();
 			else
 				result = " ";
 			conn.Close();
@@ -513,9 +513,9 @@ namespace MeltaRo.Utility
 			int result = 0;
 			try
 			{
-				OleDbCommand cmdUpdateCouponReviews = new OleDbCommand("UPDATE CouponMember SET Usetime = ? WHERE CouponID = " + CouponID + " And MemberID = "+memberID+"", conn);
-				cmdUpdateCouponReviews.Parameters.AddWithValue("@Usetime", usetime);
-				result = cmdUpdateCouponReviews.ExecuteNonQuery();
+				OleDbCommand cmdUpdateUsetime = new OleDbCommand("UPDATE CouponMember SET Usetime = ? WHERE CouponID = " + CouponID + " And MemberID = "+memberID+"", conn);
+				cmdUpdateUsetime.Parameters.AddWithValue("@Usetime", usetime);
+				result = cmdUpdateUsetime.ExecuteNonQuery();
 			}
 			catch
 			{
@@ -535,8 +535,8 @@ namespace MeltaRo.Utility
 			int result = 0;
 			try
 			{
-				OleDbCommand cmdUpdateCouponReviews = new OleDbCommand("UPDATE Coupon SET Usetime=null WHERE CouponID = " + CouponID, conn);
-				result = cmdUpdateCouponReviews.ExecuteNonQuery();
+				OleDbCommand cmdUpdateUsetime = new OleDbCommand("UPDATE Coupon SET Usetime=null WHERE CouponID = " + CouponID, conn);
+				result = cmdUpdateUsetime.ExecuteNonQuery();
 			}
 			catch
 			{

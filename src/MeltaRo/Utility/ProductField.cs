@@ -90,9 +90,9 @@ namespace MeltaRo.Utility
 			string sql="";
 			if(categoryID!=0)
 			{
-				CategoryDB viewinfo=new CategoryDB();
-				CategoryDetails locationDetails=viewinfo.GetCategoryDetails(categoryID);
-				string[] listpid=locationDetails.CustomField.Split('|');
+				CategoryDB categoryDB=new CategoryDB();
+				CategoryDetails categoryDetails=categoryDB.GetCategoryDetails(categoryID);
+				string[] listpid=categoryDetails.CustomField.Split('|');
 				string listpids="";
 				for(int i=0;i<listpid.Length;i++)
 				{

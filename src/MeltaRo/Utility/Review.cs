@@ -176,12 +176,12 @@ namespace MeltaRo.Utility
         {
             string queryStr = "SELECT * FROM Review WHERE ProductID = " + productID + " and Status =1 and Score <> 0 ORDER BY AddTime DESC";
             OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbDataAdapter myCommand = new OleDbDataAdapter(queryStr, conn);
+            OleDbDataAdapter adapter = new OleDbDataAdapter(queryStr, conn);
             DataSet ds = new DataSet();
             try
             {
                 conn.Open();
-                myCommand.Fill(ds, "Reviews");
+                adapter.Fill(ds, "Reviews");
             }
             catch
             {
@@ -221,12 +221,12 @@ namespace MeltaRo.Utility
         {
             string queryStr = "SELECT * FROM Review WHERE ProductID = 0 and Status=1 ORDER BY AddTime DESC";
             OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbDataAdapter myCommand = new OleDbDataAdapter(queryStr, conn);
+            OleDbDataAdapter adapter = new OleDbDataAdapter(queryStr, conn);
             DataSet ds = new DataSet();
             try
             {
                 conn.Open();
-                myCommand.Fill(ds, "Articles");
+                adapter.Fill(ds, "Articles");
             }
             catch
             {
@@ -244,12 +244,12 @@ namespace MeltaRo.Utility
         {
             string queryStr = "SELECT * FROM Review WHERE ProductID = 0 ORDER BY Reply,AddTime DESC";
             OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbDataAdapter myCommand = new OleDbDataAdapter(queryStr, conn);
+            OleDbDataAdapter adapter = new OleDbDataAdapter(queryStr, conn);
             DataSet ds = new DataSet();
             try
             {
                 conn.Open();
-                myCommand.Fill(ds, "Articles");
+                adapter.Fill(ds, "Articles");
             }
             catch
             {
@@ -297,12 +297,12 @@ namespace MeltaRo.Utility
         {
             string queryStr = "SELECT * FROM Review WHERE ProductID = " + productID + " and Status =1 ORDER BY AddTime DESC";
             OleDbConnection conn = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbDataAdapter myCommand = new OleDbDataAdapter(queryStr, conn);
+            OleDbDataAdapter adapter = new OleDbDataAdapter(queryStr, conn);
             DataSet ds = new DataSet();
             try
             {
                 conn.Open();
-                myCommand.Fill(ds, "Reviews");
+                adapter.Fill(ds, "Reviews");
             }
             catch
             {
@@ -359,9 +359,9 @@ namespace MeltaRo.Utility
         public System.Data.DataTable GetProductReviewsTable()
         {
             OleDbConnection myConnection = new OleDbConnection(ConnectionString.GetConnectionString());
-            OleDbDataAdapter myCommand = new OleDbDataAdapter("SELECT * FROM Review where ProductID <> 0 ORDER BY Reply,AddTime DESC", myConnection);
+            OleDbDataAdapter adapter = new OleDbDataAdapter("SELECT * FROM Review where ProductID <> 0 ORDER BY Reply,AddTime DESC", myConnection);
             DataSet ds = new DataSet();
-            myCommand.Fill(ds, "ProductReviews");
+            adapter.Fill(ds, "ProductReviews");
             myConnection.Close();
             return ds.Tables[0];
         }
