@@ -195,7 +195,7 @@ namespace MeltaRo.WebUI.Admin
 		private void InitializeComponent()
 		{    
             this.dgCategoryList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgCategoryList_DeleteCommand);
-            this.btnGo.Click += new System.EventHandler(this.txtGo_Click);
+            this.btnGo.Click += new System.EventHandler(this.btnGo_Click);
             this.lee.Click += new System.EventHandler(this.lee_Click);
             this.showSum.SelectedIndexChanged += new System.EventHandler(this.showSum_SelectedIndexChanged);
             this.Load += new System.EventHandler(this.Page_Load);
@@ -223,14 +223,14 @@ namespace MeltaRo.WebUI.Admin
 		/// Ceiling division. For example, 25 rows at 10 per page give 3 pages, and 0 rows give 0. A
 		/// page size of 0 throws DivideByZeroException.
 		/// </summary>
-		private int GetTotalPage(int count,int page)
+		private int GetTotalPage(int count,int pageSize)
 		{
 			int totalPage;
 			int m, n;
 			n = count;
-			m = n % page;
-			if (m == 0) totalPage = n/page;
-			else totalPage = n/page + 1;
+			m = n % pageSize;
+			if (m == 0) totalPage = n/pageSize;
+			else totalPage = n/pageSize + 1;
 			return totalPage;
 		}
 
@@ -262,7 +262,7 @@ namespace MeltaRo.WebUI.Admin
 		/// Any parse failure, including an empty or non-numeric page box, lands in the catch block.
 		/// Only a page above the total is rejected in the try block.
 		/// </summary>
-		private void txtGo_Click(object sender, System.EventArgs e)
+		private void btnGo_Click(object sender, System.EventArgs e)
 		{
 			try
 			{

@@ -201,15 +201,15 @@ namespace MeltaRo.WebUI.Admin
 
 			for(int i=0;i<categories.Rows.Count;i++)
 			{
-				string Str="";
+				string indent="";
 				// Indents one full-width space per Depth level, so children appear under their
 				// parent.
-				for(int I=0;I<(int)(categories.Rows[i]["Depth"]);I++)
-					Str=Str+"　";
+				for(int j=0;j<(int)(categories.Rows[i]["Depth"]);j++)
+					indent=indent+"　";
 			
 				// The same ListItem object goes into both lists, so setting Selected on it marks
 				// it in both.
-				ListItem li2 = new ListItem(Str+"├"+categories.Rows[i]["Name"].ToString(),categories.Rows[i]["CategoryID"].ToString());
+				ListItem li2 = new ListItem(indent+"├"+categories.Rows[i]["Name"].ToString(),categories.Rows[i]["CategoryID"].ToString());
 				ddlCategory.Items.Add(li2);
 				ddlCategories.Items.Add(li2);
 
@@ -301,10 +301,10 @@ namespace MeltaRo.WebUI.Admin
                 // comma-separated ChildIDs.
                 CategoryDetails categoryDetails = categoryDB.GetCategoryDetails(categoryID);
                 string childIDs = categoryDetails.ChildIDs;
-				string[] CategoryIDs=childIDs.Split(',');
-				foreach (string CategoryID in CategoryIDs)
+				string[] childIDList=childIDs.Split(',');
+				foreach (string childID in childIDList)
 				{
-					if (CategoryID.Trim()==parentID)
+					if (childID.Trim()==parentID)
 					{
 						Response.Write(WebUtils.ShowMsg("不能选择类别自身以及其子类别作为父级类别，请重新选择"));
 						return;
