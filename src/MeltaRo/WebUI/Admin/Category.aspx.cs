@@ -272,7 +272,7 @@ namespace MeltaRo.WebUI.Admin
 				if ((Request.QueryString["CatID"] != "") && (Request.QueryString["CatID"] != null)) intCatId = int.Parse(Request.QueryString["CatID"].Trim());
 				MeltaRo.Utility.CategoryDB categoryDB = new CategoryDB();
 				int count = 0;
-				DataTable category = categoryDB.GetSortCategories(intCatId, 1, intPageSize, ref count);
+				categoryDB.GetSortCategories(intCatId, 1, intPageSize, ref count);
 				if (int.Parse(txtGOPage.Text.Trim())>GetTotalPage(count,intPageSize))
 				{
 					Response.Write(WebUtils.ShowMsg(GetResourceString("InputError")));
